@@ -71,5 +71,10 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
         K_WAVE_CDB,     // filter complex double waveform
         K_WAVE_DBL_VIS,
         K_WAVE_CDB_VIS,
+
+        /// <summary>
+        /// a filter that is already built, handed through as K_CUSTOM is
+        /// </summary>
+        K_NON_EXPLICIT_INPUT = K_CUSTOM,
     }
 }

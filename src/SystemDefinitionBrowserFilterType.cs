@@ -11,6 +11,11 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
     internal class SystemDefinitionBrowserFilterType
     {
         /// <summary>
+        /// The kind of a filter that is already built: both conversions hand it through.
+        /// </summary>
+        internal const ISystemDefinitionBrowserFilterType FullSystemDefinition = ISystemDefinitionBrowserFilterType.K_CUSTOM;
+
+        /// <summary>
         /// Maps a browser filter kind to a node filter. Each plain kind has a _VIS twin that also
         /// requires the node to be visible. customFilter is used only for K_CUSTOM and is ignored
         /// for every other kind. A null customFilter with K_CUSTOM comes back as null.
