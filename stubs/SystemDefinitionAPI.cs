@@ -121,7 +121,7 @@ namespace NationalInstruments.VeriStand.SystemDefinitionAPI.ModelSupport
         {
             baseRate = 0;
             outputMessageBufferSize = 0;
-            parameterBufferSize = m_parameters.Sum(parameter => parameter.Dims.Aggregate(1, (product, dim) => product * dim));
+            parameterBufferSize = m_parameters.Count;
             parameterMessageBufferSize = 0;
         }
 

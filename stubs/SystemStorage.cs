@@ -96,24 +96,25 @@ namespace NationalInstruments.VeriStand.SystemStorage
             get { return Ancestors().GetEnumerator(); }
         }
 
-        public BaseNodeType[] GetNodeChildren(bool sortByName, TraversalMode mode)
+        /// <summary>
+        /// The children in their own order: the library asks for CHILD_ONLY, unsorted.
+        /// </summary>
+        public BaseNodeType[] GetNodeChildren(bool sorted, TraversalMode mode)
         {
-            IEnumerable<BaseNodeType> nodes = mode == TraversalMode.CHILD_ONLY ? m_children : Descendants();
-            return (sortByName ? nodes.OrderBy(node => node.Name) : nodes).ToArray();
+            return m_children.ToArray();
         }
 
         /// <summary>
         /// The children that a tree shows: those that pass the branch filter and hold, in
         /// themselves or below them, a node that passes the leaf filter (the branch filter also
         /// prunes that search). Children whose type GUID is in notSorted come first, in their own
-        /// order; the rest follow by name.
+        /// order; the rest follow by name, ignoring case. The library asks for that order only, so
+        /// the two flags change nothing here.
         /// </summary>
         public BaseNodeType[] GetSortedNodeChildren(bool descending, bool ignoreCase, string[] notSorted, ITraverseNodeFilter leafFilter, ITraverseNodeFilter branchFilter)
         {
-            StringComparer comparer = ignoreCase ? StringComparer.OrdinalIgnoreCase : StringComparer.Ordinal;
             BaseNodeType[] shown = m_children.Where(child => child.HoldsLeaf(leafFilter, branchFilter)).ToArray();
-            IEnumerable<BaseNodeType> sorted = shown.Where(child => !child.TypeMatches(notSorted));
-            sorted = descending ? sorted.OrderByDescending(node => node.Name, comparer) : sorted.OrderBy(node => node.Name, comparer);
+            IEnumerable<BaseNodeType> sorted = shown.Where(child => !child.TypeMatches(notSorted)).OrderBy(node => node.Name, StringComparer.OrdinalIgnoreCase);
             return shown.Where(child => child.TypeMatches(notSorted)).Concat(sorted).ToArray();
         }
 
@@ -198,7 +199,7 @@ namespace NationalInstruments.VeriStand.SystemStorage
     /// </summary>
     public class RootType : BaseNodeType
     {
-        public const string AliasesGuid = "e11f4519-09e6-4fb0-99df-2967c4313d67";
+        private const string AliasesGuid = "e11f4519-09e6-4fb0-99df-2967c4313d67";
 
         private readonly string m_documentFilePath;
 
@@ -281,7 +282,7 @@ namespace NationalInstruments.VeriStand.SystemStorage
             Enabled = enabled;
         }
 
-        public bool Enabled { get; set; }
+        public bool Enabled { get; }
     }
 
     /// <summary>
@@ -299,7 +300,7 @@ namespace NationalInstruments.VeriStand.SystemStorage
             WaveformDataType = waveformDataType;
         }
 
-        public bool Writable { get; set; }
+        public bool Writable { get; }
 
         public bool CanFault { get; set; }
 
@@ -315,11 +316,12 @@ namespace NationalInstruments.VeriStand.SystemStorage
             LinkedNode = linkedNode;
         }
 
-        public BaseNodeType LinkedNode { get; set; }
+        public BaseNodeType LinkedNode { get; }
     }
 
     /// <summary>
-    /// Passes over a start node and the nodes below it, those that pass the filter only.
+    /// Passes over a start node and the nodes below it, depth first (the library's only mode),
+    /// those that pass the filter only.
     /// </summary>
     public class TraverseNodes : IDisposable
     {
@@ -327,8 +329,7 @@ namespace NationalInstruments.VeriStand.SystemStorage
 
         public TraverseNodes(TraversalMode mode, BaseNodeType start, ITraverseNodeFilter filter)
         {
-            IEnumerable<BaseNodeType> nodes = mode == TraversalMode.CHILD_ONLY ? start.GetNodeChildren(false, mode) : new[] { start }.Concat(start.Descendants());
-            m_nodes = nodes.Where(node => filter == null || filter.CheckWithFilter(node)).GetEnumerator();
+            m_nodes = new[] { start }.Concat(start.Descendants()).Where(node => filter == null || filter.CheckWithFilter(node)).GetEnumerator();
         }
 
         public bool Next()
