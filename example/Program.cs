@@ -18,10 +18,8 @@ namespace Example
         static void Main()
         {
             RootType root = new RootType("System Definition", System.IO.Path.Combine(Environment.CurrentDirectory, "Example.def"));
-            SectionType targets = new SectionType("Targets", "Targets");
-            root.AttachedChildNodeWithoutCheck(targets);
             TargetType controller = new TargetType("Controller", true);
-            targets.AttachedChildNodeWithoutCheck(controller);
+            root.Targets.AttachedChildNodeWithoutCheck(controller);
             ChannelType temperature = new ChannelType("Temperature", false);
             ChannelType pressure = new ChannelType("Pressure", false);
             ChannelType valve = new ChannelType("Valve", true);

@@ -28,7 +28,13 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
 
         private void OnOKButtonClick(object sender, RoutedEventArgs e)
         {
-            SelectedItem = Browser.GetCurrentSelection(true);
+            // OK accepts a node only: with none selected the dialog stays open.
+            BaseNodeType node = Browser.GetCurrentSelection(true);
+            if (node == null)
+            {
+                return;
+            }
+            SelectedItem = node;
             Cancelled = false;
             Close();
         }

@@ -1284,7 +1284,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                     {
                         lock (bw.m_ParameterItemsToSearch)
                         {
-                            if (bw.m_TreeItemsToSearch.Count + bw.m_AliasItemsToSearch.Count + bw.m_ParameterItemsToSearch.Count > 0 && searchResults != null)
+                            if (searchResults != null)
                             {
                                 const RegexOptions options = RegexOptions.IgnoreCase;
                                 Regex searchExpression = new Regex(param.searchString, options);

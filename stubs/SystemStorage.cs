@@ -134,9 +134,14 @@ namespace NationalInstruments.VeriStand.SystemStorage
             return found.Length > 0;
         }
 
+        /// <summary>
+        /// A property that was never set reads as an empty string.
+        /// </summary>
         public bool GetStringProperty(string name, out string value)
         {
-            return m_properties.TryGetValue(name, out value);
+            bool found = m_properties.TryGetValue(name, out value);
+            value = value ?? string.Empty;
+            return found;
         }
 
         public void SetStringProperty(string name, string value)
@@ -195,7 +200,7 @@ namespace NationalInstruments.VeriStand.SystemStorage
     }
 
     /// <summary>
-    /// The root of a system definition. It always holds the Aliases section.
+    /// The root of a system definition. It always holds the Targets section, then the Aliases section.
     /// </summary>
     public class RootType : BaseNodeType
     {
@@ -206,9 +211,13 @@ namespace NationalInstruments.VeriStand.SystemStorage
         public RootType(string name, string documentFilePath) : base(name, "RootType", NodeType.Root)
         {
             m_documentFilePath = documentFilePath;
+            Targets = new SectionType("Targets", "Targets");
+            AttachedChildNodeWithoutCheck(Targets);
             Aliases = new SectionType("Aliases", AliasesGuid);
             AttachedChildNodeWithoutCheck(Aliases);
         }
+
+        public SectionType Targets { get; }
 
         public SectionType Aliases { get; }
 
@@ -238,7 +247,6 @@ namespace NationalInstruments.VeriStand.SystemStorage
             out bool ignoreMissing, out string version, out string containingSystemDefinitionPath, out string repositoryPath)
         {
             bool found = GetStringProperty(name, out path);
-            path = path ?? string.Empty;
             type = System.IO.Path.IsPathRooted(path) ? DependentFilePropertyType.Absolute : DependentFilePropertyType.RelativeToRootDirOrRepoDir;
             item = System.IO.Path.GetFileName(path);
             ignoreMissing = false;

@@ -17,7 +17,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI.Tests
         {
             HostDefinitions.SetUp();
             RootType root = new RootType("System Definition", "/tmp/system.def");
-            BaseNodeType targets = Add(root, new SectionType("Targets", "targets"));
+            BaseNodeType targets = root.Targets;
             BaseNodeType enabled = Add(targets, new TargetType("B", true));
             Add(enabled, new ChannelType("b2", false));
             Add(enabled, new ChannelType("b1", false));
