@@ -152,18 +152,15 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                 {
                     String path = m_node.NodePath;
 
-                    // A path shorter than the width is shown whole; otherwise the result is
-                    // exactly m_truncatedChars long. Example: width 10 on "abcdefghijkl" (12)
-                    // gives "..." plus the last 7, "...fghijkl".
-                    if (path.Length < m_truncatedChars)
+                    // A path shorter than the width, or a width too small for the "...", is shown
+                    // whole; otherwise the result is exactly m_truncatedChars long. Example: width
+                    // 10 on "abcdefghijkl" (12) gives "..." plus the last 7, "...fghijkl".
+                    if (path.Length < m_truncatedChars || m_truncatedChars < 3)
                     {
                         return path;
                     }
                     else
                     {
-                        // Needs m_truncatedChars of at least 3, or the Substring length is
-                        // negative and throws; the default 0 only works while every path is
-                        // non-empty and thus shown whole.
                         return "..." + path.Substring(path.Length - (m_truncatedChars - 3), m_truncatedChars - 3);
                     }
                 }

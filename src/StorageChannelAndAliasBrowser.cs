@@ -54,9 +54,9 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
         /// These placeholder tasks are replaced by the Repopulate methods with the task that builds
         /// each list.
         /// </summary>
-        private Task TreeItemsToSearchInitializationTask { get; set; } = new Task(() => { });
-        private Task AliasItemsToSearchInitializationTask { get; set; } = new Task(() => { });
-        private Task ParameterItemsToSearchInitializationTask { get; set; } = new Task(() => { });
+        private Task TreeItemsToSearchInitializationTask { get; set; } = Task.CompletedTask;
+        private Task AliasItemsToSearchInitializationTask { get; set; } = Task.CompletedTask;
+        private Task ParameterItemsToSearchInitializationTask { get; set; } = Task.CompletedTask;
 
         bool m_multiSelectEnabled;
 
@@ -181,7 +181,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                 try
                 {
                     // Cache the tree enumerator with the item for future searching.
-                    if (m_TreeViewEnumerator.Current != selectedItem[0])
+                    if (selectedItem.Length == 0 || m_TreeViewEnumerator.Current != selectedItem[0])
                     {
                         // The current item does not match the position of the tree enumerator.
                         m_TreeViewEnumerator = null;
@@ -218,7 +218,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                 try
                 {
                     // Cache the tree enumerator with the item for future searching.
-                    if (m_AliasViewEnumerator.Current != selectedItem[0])
+                    if (selectedItem.Length == 0 || m_AliasViewEnumerator.Current != selectedItem[0])
                     {
                         // The current item does not match the position of the tree enumerator.
                         m_AliasViewEnumerator = null;
@@ -255,7 +255,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                 try
                 {
                     // Cache the tree enumerator with the item for future searching.
-                    if (m_ParametersViewEnumerator.Current != selectedItem[0])
+                    if (selectedItem.Length == 0 || m_ParametersViewEnumerator.Current != selectedItem[0])
                     {
                         // The current item does not match the position of the tree enumerator.
                         m_ParametersViewEnumerator = null;
@@ -1176,7 +1176,10 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
             }
             else
             {
-                m_AliasItemsToSearch.Clear();
+                lock (m_AliasItemsToSearch)
+                {
+                    m_AliasItemsToSearch.Clear();
+                }
             }
 
             m_AliasViewEnumerator = null;
@@ -1219,7 +1222,10 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
             }
             else
             {
-                m_ParameterItemsToSearch.Clear();
+                lock (m_ParameterItemsToSearch)
+                {
+                    m_ParameterItemsToSearch.Clear();
+                }
             }
 
             m_ParametersViewEnumerator = null;
@@ -1477,13 +1483,22 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
         public void ReleaseStartNode()
         {
             TreeView.ReleaseStartNode();
-            m_TreeItemsToSearch.Clear();
+            lock (m_TreeItemsToSearch)
+            {
+                m_TreeItemsToSearch.Clear();
+            }
             m_TreeViewEnumerator = null;
             AliasTab.ReleaseStartNode();
-            m_AliasItemsToSearch.Clear();
+            lock (m_AliasItemsToSearch)
+            {
+                m_AliasItemsToSearch.Clear();
+            }
             m_AliasViewEnumerator = null;
             ParametersTab.ReleaseStartNode();
-            m_ParameterItemsToSearch.Clear();
+            lock (m_ParameterItemsToSearch)
+            {
+                m_ParameterItemsToSearch.Clear();
+            }
             m_ParametersViewEnumerator = null;
 
             m_treeViewRoot = null;

@@ -732,6 +732,14 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
         /// </summary>
         public void SetCurrentSelections(BaseNodeType[] nodes)
         {
+            // The styles below belong to the tree items, so a call from another thread is made
+            // on the UI thread as a whole.
+            if (!this.Dispatcher.CheckAccess())
+            {
+                this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => SetCurrentSelections(nodes)));
+                return;
+            }
+
             // first, turn off everything
             foreach (TreeViewItem item in m_multiSelectedNodes)
             {

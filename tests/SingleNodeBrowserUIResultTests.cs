@@ -21,6 +21,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI.Tests
             Assert.Equal("Chan", result.Name);
             Assert.Equal("SD/Chan", result.Path);
             Assert.EndsWith("explorer.png", result.GlyphPath.LocalPath);
+            Assert.Equal("SD/Chan", result.TruncatedPath);
             result.SetTruncatedCharsNumber(8);
             Assert.Equal("SD/Chan", result.TruncatedPath);
             result.SetTruncatedCharsNumber(6);
