@@ -751,17 +751,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
             // then, find the node and turn the color blue
             if (SystemDefinitionTreeItems.Count > 0)
             {
-                if (this.Dispatcher.CheckAccess())
-                {
-                    SetCurrentSelectionsHelper(nodes);
-                }
-                else
-                {
-                    this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
-                    {
-                        SetCurrentSelectionsHelper(nodes);
-                    }));
-                }
+                SetCurrentSelectionsHelper(nodes);
             }
         }
 
