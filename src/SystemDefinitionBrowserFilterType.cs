@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
 using NationalInstruments.VeriStand.SystemStorage;
 
 namespace NationalInstruments.VeriStand.SystemStorageUI
@@ -36,7 +34,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                     // And, so both conditions must hold.
                     if (filterType == ISystemDefinitionBrowserFilterType.K_CHAN_RW_VIS)
                     {
-                        return new TravNdCompoundFilter(new List<ITraverseNodeFilter>(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), cn_rnw }).ToArray(), TravNdCompoundFilter.CompoundEvaluation.And);
+                        return new TravNdCompoundFilter(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), cn_rnw }, TravNdCompoundFilter.CompoundEvaluation.And);
                     }
                     else
                     {
@@ -46,7 +44,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                 case ISystemDefinitionBrowserFilterType.K_CHAN_R_VIS:
                     if (filterType == ISystemDefinitionBrowserFilterType.K_CHAN_R_VIS)
                     {
-                        return new TravNdCompoundFilter(new List<ITraverseNodeFilter>(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), new TravNdMatchChannelFilter(TravNdMatchChannelFilter.ChannelFilterType.ReadOnly) }).ToArray(), TravNdCompoundFilter.CompoundEvaluation.And);
+                        return new TravNdCompoundFilter(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), new TravNdMatchChannelFilter(TravNdMatchChannelFilter.ChannelFilterType.ReadOnly) }, TravNdCompoundFilter.CompoundEvaluation.And);
                     }
                     else
                     {
@@ -56,7 +54,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                 case ISystemDefinitionBrowserFilterType.K_CHAN_W_VIS:
                     if (filterType == ISystemDefinitionBrowserFilterType.K_CHAN_W_VIS)
                     {
-                        return new TravNdCompoundFilter(new List<ITraverseNodeFilter>(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), new TravNdMatchChannelFilter(TravNdMatchChannelFilter.ChannelFilterType.WriteOnly) }).ToArray(), TravNdCompoundFilter.CompoundEvaluation.And);
+                        return new TravNdCompoundFilter(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), new TravNdMatchChannelFilter(TravNdMatchChannelFilter.ChannelFilterType.WriteOnly) }, TravNdCompoundFilter.CompoundEvaluation.And);
                     }
                     else
                     {
@@ -66,7 +64,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                 case ISystemDefinitionBrowserFilterType.K_CHAN_FAULT_VIS:
                     if (filterType == ISystemDefinitionBrowserFilterType.K_CHAN_FAULT_VIS)
                     {
-                        return new TravNdCompoundFilter(new List<ITraverseNodeFilter>(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), new TravNdMatchChannelFilter(TravNdMatchChannelFilter.ChannelFilterType.Fault) }).ToArray(), TravNdCompoundFilter.CompoundEvaluation.And);
+                        return new TravNdCompoundFilter(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), new TravNdMatchChannelFilter(TravNdMatchChannelFilter.ChannelFilterType.Fault) }, TravNdCompoundFilter.CompoundEvaluation.And);
                     }
                     else
                     {
@@ -76,7 +74,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                 case ISystemDefinitionBrowserFilterType.K_CHAN_VOLT_VIS:
                     if (filterType == ISystemDefinitionBrowserFilterType.K_CHAN_VOLT_VIS)
                     {
-                        return new TravNdCompoundFilter(new List<ITraverseNodeFilter>(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), new TravNdMatchChannelFilter(TravNdMatchChannelFilter.ChannelFilterType.Volatile) }).ToArray(), TravNdCompoundFilter.CompoundEvaluation.And);
+                        return new TravNdCompoundFilter(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), new TravNdMatchChannelFilter(TravNdMatchChannelFilter.ChannelFilterType.Volatile) }, TravNdCompoundFilter.CompoundEvaluation.And);
                     }
                     else
                     {
@@ -86,7 +84,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                 case ISystemDefinitionBrowserFilterType.K_WAVE_VIS:
                     if (filterType == ISystemDefinitionBrowserFilterType.K_WAVE_VIS)
                     {
-                        return new TravNdCompoundFilter(new List<ITraverseNodeFilter>(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), new TravNdMatchNodeTypeFilter(NodeType.WaveformChannel) }).ToArray(), TravNdCompoundFilter.CompoundEvaluation.And);
+                        return new TravNdCompoundFilter(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), new TravNdMatchNodeTypeFilter(NodeType.WaveformChannel) }, TravNdCompoundFilter.CompoundEvaluation.And);
                     }
                     else
                     {
@@ -97,7 +95,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                 case ISystemDefinitionBrowserFilterType.K_WAVE_DBL_VIS:
                     if (filterType == ISystemDefinitionBrowserFilterType.K_WAVE_DBL_VIS)
                     {
-                        return new TravNdCompoundFilter(new List<ITraverseNodeFilter>(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), new TravNdMatchWFMDataType(WaveformTypeDataType.DBL) }).ToArray(), TravNdCompoundFilter.CompoundEvaluation.And);
+                        return new TravNdCompoundFilter(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), new TravNdMatchWFMDataType(WaveformTypeDataType.DBL) }, TravNdCompoundFilter.CompoundEvaluation.And);
                     }
                     else
                     {
@@ -109,7 +107,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                 case ISystemDefinitionBrowserFilterType.K_WAVE_CDB_VIS:
                     if (filterType == ISystemDefinitionBrowserFilterType.K_WAVE_CDB_VIS)
                     {
-                        return new TravNdCompoundFilter(new List<ITraverseNodeFilter>(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), new TravNdMatchWFMDataType(WaveformTypeDataType.CDB) }).ToArray(), TravNdCompoundFilter.CompoundEvaluation.And);
+                        return new TravNdCompoundFilter(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), new TravNdMatchWFMDataType(WaveformTypeDataType.CDB) }, TravNdCompoundFilter.CompoundEvaluation.And);
                     }
                     else
                     {
@@ -145,7 +143,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                     
                     if (filterType == ISystemDefinitionBrowserFilterType.K_CHAN_RW_VIS)
                     {
-                        return new TravNdCompoundFilter(new List<ITraverseNodeFilter>(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), aliasFilter }).ToArray(), TravNdCompoundFilter.CompoundEvaluation.And);
+                        return new TravNdCompoundFilter(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), aliasFilter }, TravNdCompoundFilter.CompoundEvaluation.And);
                     }
                     else
                     {
@@ -156,7 +154,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                     aliasFilter = new TravNdAliasDependentFilter(ConvertFilterTypeToFilterObj(ISystemDefinitionBrowserFilterType.K_CHAN_R, customFilter));
                     if (filterType == ISystemDefinitionBrowserFilterType.K_CHAN_R_VIS)
                     {
-                        return new TravNdCompoundFilter(new List<ITraverseNodeFilter>(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), aliasFilter }).ToArray(), TravNdCompoundFilter.CompoundEvaluation.And);
+                        return new TravNdCompoundFilter(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), aliasFilter }, TravNdCompoundFilter.CompoundEvaluation.And);
                     }
                     else
                     {
@@ -167,7 +165,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                     aliasFilter = new TravNdAliasDependentFilter(ConvertFilterTypeToFilterObj(ISystemDefinitionBrowserFilterType.K_CHAN_W, customFilter));
                     if (filterType == ISystemDefinitionBrowserFilterType.K_CHAN_W_VIS)
                     {
-                        return new TravNdCompoundFilter(new List<ITraverseNodeFilter>(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), aliasFilter }).ToArray(), TravNdCompoundFilter.CompoundEvaluation.And);
+                        return new TravNdCompoundFilter(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), aliasFilter }, TravNdCompoundFilter.CompoundEvaluation.And);
                     }
                     else
                     {
@@ -178,7 +176,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                     aliasFilter = new TravNdAliasDependentFilter(ConvertFilterTypeToFilterObj(ISystemDefinitionBrowserFilterType.K_CHAN_FAULT, customFilter));
                     if (filterType == ISystemDefinitionBrowserFilterType.K_CHAN_FAULT_VIS)
                     {
-                        return new TravNdCompoundFilter(new List<ITraverseNodeFilter>(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), aliasFilter }).ToArray(), TravNdCompoundFilter.CompoundEvaluation.And);
+                        return new TravNdCompoundFilter(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), aliasFilter }, TravNdCompoundFilter.CompoundEvaluation.And);
                     }
                     else
                     {
@@ -189,7 +187,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                     aliasFilter = new TravNdAliasDependentFilter(ConvertFilterTypeToFilterObj(ISystemDefinitionBrowserFilterType.K_CHAN_VOLT, customFilter));
                     if (filterType == ISystemDefinitionBrowserFilterType.K_CHAN_VOLT_VIS)
                     {
-                        return new TravNdCompoundFilter(new List<ITraverseNodeFilter>(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), aliasFilter }).ToArray(), TravNdCompoundFilter.CompoundEvaluation.And);
+                        return new TravNdCompoundFilter(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), aliasFilter }, TravNdCompoundFilter.CompoundEvaluation.And);
                     }
                     else
                     {
