@@ -122,7 +122,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
         /// </summary>
         public BaseNodeType Node
         {
-            get { return m_node != null ? m_node : null; }
+            get { return m_node; }
         }
 
         /// <summary>

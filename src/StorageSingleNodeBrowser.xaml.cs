@@ -14,9 +14,9 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
         private double m_charWidth;
         private bool m_showAlias;
         private bool m_showButton;
-        private NationalInstruments.VeriStand.SystemStorage.BaseNodeType m_startBrowseNode;
-        private NationalInstruments.VeriStand.SystemStorage.ITraverseNodeFilter m_filter;
-        private NationalInstruments.VeriStand.SystemStorage.ITraverseNodeFilter m_aliasFilter;
+        private BaseNodeType m_startBrowseNode;
+        private ITraverseNodeFilter m_filter;
+        private ITraverseNodeFilter m_aliasFilter;
         private BrowseChannelAliasDialog m_dialog;
 
         public StorageSingleNodeBrowser()
@@ -27,12 +27,12 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
             // The sample is two characters wide and two lines tall, so halving its size gives an
             // average width and line height for the text block's font. The truncation estimate in
             // PathDisplay_SizeChanged depends on these values.
-            FormattedText sizeDetermineText = new FormattedText("Aa\nAa", System.Globalization.CultureInfo.CurrentCulture, System.Windows.FlowDirection.LeftToRight, new Typeface(this.PathDisplay.FontFamily.ToString()), this.PathDisplay.FontSize, this.PathDisplay.Foreground);
-            m_charWidth = (sizeDetermineText.Width / 2);
-            m_charHeight = (sizeDetermineText.Height / 2);
+            FormattedText sizeDetermineText = new FormattedText("Aa\nAa", System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface(this.PathDisplay.FontFamily.ToString()), this.PathDisplay.FontSize, this.PathDisplay.Foreground);
+            m_charWidth = sizeDetermineText.Width / 2;
+            m_charHeight = sizeDetermineText.Height / 2;
             // This limit applies until the first size change replaces it with one based on the
             // actual space.
-            this.CurrentNode.SetTruncatedCharsNumber(new Int32?(40));
+            this.CurrentNode.SetTruncatedCharsNumber(40);
             m_dialog = null;
             this.IsEnabledChanged += new DependencyPropertyChangedEventHandler(StorageSingleNodeBrowser_IsEnabledChanged);
         }
@@ -61,21 +61,21 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
         private void PathDisplay_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // roughly calculate the number of characters shown in the textblock
-            int height = Math.Max((Convert.ToInt32(((double)(e.NewSize.Height) / m_charHeight))- 2),1);
+            int height = Math.Max((Convert.ToInt32(e.NewSize.Height / m_charHeight)- 2),1);
             // Width counts whole average characters across the text block. For example, 300 px at
             // 7 px per character gives 43 characters per row, or 40 on a single row.
-            int width = Convert.ToInt32((double)(e.NewSize.Width) / (m_charWidth));
+            int width = Convert.ToInt32(e.NewSize.Width / m_charWidth);
             int singleRowWidth = width - 3;  // the bracket will lengthen the source, so -3
             // the value is for truncate
             if (height == 1)
             {
-                this.CurrentNode.SetTruncatedCharsNumber(new Int32?(singleRowWidth));
+                this.CurrentNode.SetTruncatedCharsNumber(singleRowWidth);
             }
             else
             {
                 // Rows after the first hold width - 1 characters each, and the last row gives 3 to
                 // the brackets. With 3 rows of 43 characters this is 2 * 42 + 40 = 124.
-                this.CurrentNode.SetTruncatedCharsNumber(new Int32?((height - 1) * (width - 1) + singleRowWidth));
+                this.CurrentNode.SetTruncatedCharsNumber((height - 1) * (width - 1) + singleRowWidth);
             }
         }
 
@@ -83,7 +83,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
 
         public event DOnItemSelectionChange OnItemSelectionChange;
 
-        public NationalInstruments.VeriStand.SystemStorage.BaseNodeType StartNode
+        public BaseNodeType StartNode
         {
             get { return m_startBrowseNode; }
             set
@@ -106,30 +106,30 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
             }
         }
 
-        public NationalInstruments.VeriStand.SystemStorage.ITraverseNodeFilter ChannelDisplayFilter
+        public ITraverseNodeFilter ChannelDisplayFilter
         {
             get { return m_filter; }
         }
 
-        public NationalInstruments.VeriStand.SystemStorage.ITraverseNodeFilter AliasDisplayFilter
+        public ITraverseNodeFilter AliasDisplayFilter
         {
             get { return m_aliasFilter; }
         }
 
-        public void SetDisplayFilter(ISystemDefinitionBrowserFilterType filterType, NationalInstruments.VeriStand.SystemStorage.ITraverseNodeFilter customFilter)
+        public void SetDisplayFilter(ISystemDefinitionBrowserFilterType filterType, ITraverseNodeFilter customFilter)
         {
             // A single filter is used for both the channel view and the alias view.
             SetDisplayFilter(filterType, customFilter, filterType, customFilter);
         }
 
-        public void SetDisplayFilter(ISystemDefinitionBrowserFilterType channelViewFilterType, NationalInstruments.VeriStand.SystemStorage.ITraverseNodeFilter channelViewCustomFilter,
-            ISystemDefinitionBrowserFilterType aliasViewFilterType, NationalInstruments.VeriStand.SystemStorage.ITraverseNodeFilter aliasViewCustomFilter)
+        public void SetDisplayFilter(ISystemDefinitionBrowserFilterType channelViewFilterType, ITraverseNodeFilter channelViewCustomFilter,
+            ISystemDefinitionBrowserFilterType aliasViewFilterType, ITraverseNodeFilter aliasViewCustomFilter)
         {
             m_filter = SystemDefinitionBrowserFilterType.ConvertFilterTypeToFilterObj(channelViewFilterType, channelViewCustomFilter);
             m_aliasFilter = SystemDefinitionBrowserFilterType.ConvertFilterTypeToFilterAlias(aliasViewFilterType, aliasViewCustomFilter);
         }
 
-        public NationalInstruments.VeriStand.SystemStorage.BaseNodeType Value
+        public BaseNodeType Value
         {
             get
             {
@@ -188,7 +188,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
             this.Browse.IsEnabled = false;
             m_dialog.ShowDialog();
             // A cancelled dialog leaves both the shown node and the subscribers unchanged.
-            if (!(m_dialog.Cancelled))
+            if (!m_dialog.Cancelled)
             {
                 this.CurrentNode.SetNewNode(m_dialog.SelectedItem);
                 if (this.OnItemSelectionChange != null)
@@ -214,7 +214,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
             {
                 // The shown node is held in the data object of the XAML resource, so the text
                 // binding and this property use the same instance.
-                return (SingleNodeBrowserUIResult)((System.Windows.Data.DataSourceProvider)(this.FindResource("TextDisplayResource"))).Data;
+                return (SingleNodeBrowserUIResult)((DataSourceProvider)this.FindResource("TextDisplayResource")).Data;
             }
         }
     }
