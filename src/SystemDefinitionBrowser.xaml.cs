@@ -88,7 +88,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
             {
                 // Ctrl or Shift only counts when multi-select is on. Otherwise a modified click
                 // acts like a plain click and replaces the selection.
-                if (!m_CtrlKeyPressed && !m_ShiftKeyPressed || !m_multiSelectEnabled)
+                if (!IsCtrlKeyPressed && !IsShiftKeyPressed || !m_multiSelectEnabled)
                 {
                     // do nothing when right click on multi-selected and self was multi-selected
                     if (Mouse.RightButton == MouseButtonState.Pressed && m_multiSelectedNodes.Contains(item))
@@ -115,7 +115,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                 }
                 else
                 {
-                    if (m_CtrlKeyPressed)
+                    if (IsCtrlKeyPressed)
                     {
 
                         if (m_multiSelectedNodes.Contains(item))
@@ -175,9 +175,9 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
             if (OnTreeItemSelectionChange != null)
             {
                 List<BaseNodeType> nodes = new List<BaseNodeType>();
-                foreach (TreeViewItem items in m_multiSelectedNodes)
+                foreach (TreeViewItem selectedItem in m_multiSelectedNodes)
                 {
-                    nodes.Add(GetBaseNodeType(items));
+                    nodes.Add(GetBaseNodeType(selectedItem));
                 }
                 OnTreeItemSelectionChange(nodes.ToArray());
             }
@@ -530,7 +530,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                     GetAllCheckBoxItems(parentTreeNode, returnMeetFilterReqOnly, considerTristate, ref checkedItems);
                 }
             }
-            return checkedItems.ToArray(); ;
+            return checkedItems.ToArray();
         }
 
         private void GetAllCheckBoxItems(BaseNodeType parentNode, bool returnMeetFilterReqOnly, ref ListOfNodeType itemsChecked)
@@ -827,10 +827,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                 TreeViewItem parent = item.Parent as TreeViewItem;
                 while (parent != null)
                 {
-                    if (parent != null)
-                    {
-                        parents.Push(parent);
-                    }
+                    parents.Push(parent);
 
                     parent = parent.Parent as TreeViewItem;
                 }
@@ -988,7 +985,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
             };
 
             // if the node has children, and the filter allows, add/populate
-            if ((item).Tag != null)
+            if (item.Tag != null)
             {
                 // trigger the loading of subnode only when expanded
                 PopulateOnlyChildrenWithValidItem(item);
@@ -1271,7 +1268,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                 // The node comes from the TreeViewItem under the pointer, found from the click
                 // source, not from the current selection. Double-clicks outside any item are
                 // ignored.
-                OnTreeDblClicked?.Invoke(GetBaseNodeType(item));
+                OnTreeDblClicked?.Invoke(node);
             }
         }
 
@@ -1457,19 +1454,19 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                 // This assumes the checkbox header layout from CreateHeader, with the CheckBox as
                 // the first child. It returns null when checkboxes are hidden, and callers that
                 // dereference the result then need ShowCheckBox to be on.
-                chkBoxToFind = (((item as TreeViewItem).Header as StackPanel).Children[0] as CheckBox);
+                chkBoxToFind = (item.Header as StackPanel).Children[0] as CheckBox;
             }
             return chkBoxToFind;
         }
         #endregion
 
         #region static helper method
-        private bool m_CtrlKeyPressed
+        private bool IsCtrlKeyPressed
         {
             get { return Keyboard.Modifiers.HasFlag(ModifierKeys.Control); }
         }
 
-        private bool m_ShiftKeyPressed
+        private bool IsShiftKeyPressed
         {
             get { return Keyboard.Modifiers.HasFlag(ModifierKeys.Shift); }
         }
@@ -1559,7 +1556,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
         private static Guid GetIdentifier(TreeViewItem item)
         {
             // Items with no node, such as placeholders, get Guid.Empty.
-            return (Guid?)GetBaseNodeType(item)?.Identifier ?? Guid.Empty;
+            return GetBaseNodeType(item)?.Identifier ?? Guid.Empty;
         }
         #endregion
     }
