@@ -406,26 +406,26 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                 true,
                 TraversalMode.TravIm_Leafs,
                 out BaseNodeType[] nodesFound);
-                // modelPathToOrigin holds nodes that already exist, keyed by their model path. q
-                // maps each parent to its child section nodes, and it is extended as sections are
-                // created, so later parameters reuse them.
+                // modelPathToOrigin holds nodes that already exist, keyed by their model path.
+                // childSections maps each parent to its child section nodes, and it is extended as
+                // sections are created, so later parameters reuse them.
                 Dictionary<string, BaseNodeType> modelPathToOrigin = new Dictionary<string, BaseNodeType>();
-                var q = new Dictionary<BaseNodeType, List<BaseNodeType>>();
+                var childSections = new Dictionary<BaseNodeType, List<BaseNodeType>>();
                 foreach (var node in nodesFound)
                 {
                     if (node is ChannelType || node is ParameterType)
                     {
-                        node.GetStringProperty("Model Path", out string parameterAccess);
-                        modelPathToOrigin[parameterAccess] = node;
+                        node.GetStringProperty("Model Path", out string modelPath);
+                        modelPathToOrigin[modelPath] = node;
                     }
                     else
                     {
                         node.GetParent(out BaseNodeType parent);
-                        if (!q.ContainsKey(parent))
+                        if (!childSections.ContainsKey(parent))
                         {
-                            q[parent] = new List<BaseNodeType>();
+                            childSections[parent] = new List<BaseNodeType>();
                         }
-                        q[parent].Add(node);
+                        childSections[parent].Add(node);
                     }
                 }
 
@@ -441,7 +441,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                         var index = 1;
                         bool found = true;
                         var lastGoodNode = restSection as BaseNodeType;
-                        var currentList = q.ContainsKey(restSection) ? q[restSection] : null;
+                        var currentList = childSections.ContainsKey(restSection) ? childSections[restSection] : null;
                         // Each step compares only the direct children of the last matched node.
                         // The first unmatched segment ends the walk, and every segment from there
                         // on is created new.
@@ -458,7 +458,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                                     {
                                         found = true;
                                         lastGoodNode = node;
-                                        currentList = q.ContainsKey(node) ? q[node] : null;
+                                        currentList = childSections.ContainsKey(node) ? childSections[node] : null;
                                         index++;
                                         break;
                                     }
@@ -472,11 +472,11 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                             {
                                 var createdSection = new SectionType(paths[i], "03D3B9D3-1485-13A6-56351D6DFA577AE9");
                                 lastSection.AttachedChildNodeWithoutCheck(createdSection);
-                                if (!q.ContainsKey(lastSection))
+                                if (!childSections.ContainsKey(lastSection))
                                 {
-                                    q[lastSection] = new List<BaseNodeType>();
+                                    childSections[lastSection] = new List<BaseNodeType>();
                                 }
-                                q[lastSection].Add(createdSection);
+                                childSections[lastSection].Add(createdSection);
                                 lastSection = createdSection;
                             }
                         }
@@ -1318,7 +1318,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                                         // item that overflowed the full batch becomes the first
                                         // entry of the next one.
                                         int i = 0;
-                                        List<BaseNodeType> SearchResults = new List<BaseNodeType>();
+                                        List<BaseNodeType> resultBatch = new List<BaseNodeType>();
                                         // First search the tree view, as that gives us better "proximity" matching of search results.
                                         var enumerator = bw.m_TreeItemsToSearch.GetEnumerator();
                                         // The tree list is searched first, then aliases, then
@@ -1361,14 +1361,14 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                                             {
                                                 if (i < 100)
                                                 {
-                                                    SearchResults.Add(enumerator.Current);
+                                                    resultBatch.Add(enumerator.Current);
                                                     i++;
                                                 }
                                                 else
                                                 {
-                                                    searchResults.AddSearchResult(SearchResults);
-                                                    SearchResults.Clear();
-                                                    SearchResults.Add(enumerator.Current);
+                                                    searchResults.AddSearchResult(resultBatch);
+                                                    resultBatch.Clear();
+                                                    resultBatch.Add(enumerator.Current);
                                                     i = 1;
                                                 }
                                             }
@@ -1397,7 +1397,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                                         }
 
                                         // Search results may already be stored, so just try to store any left over.
-                                        searchResults.AddSearchResult(SearchResults);
+                                        searchResults.AddSearchResult(resultBatch);
                                     }
                                 }
                             }
