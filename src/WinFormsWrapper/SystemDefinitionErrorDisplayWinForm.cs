@@ -44,7 +44,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI.WinFormsWrapper
 
         #endregion internal event handler
 
-        #region ientation bindings
+        #region ISystemDefinitionErrorDisplay Implementation
 
         public event DOnItemDblClicked OnErrorEntryDblClicked;
 
@@ -64,7 +64,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI.WinFormsWrapper
             this.m_SysDefErrDisplayWPFElement.DetachDocumentType();
         }
 
-        #endregion ientation bindings
+        #endregion ISystemDefinitionErrorDisplay Implementation
 
         protected override void Dispose(bool disposing)
         {

@@ -57,7 +57,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI.WinFormsWrapper
         }
         #endregion internal events handler
 
-        #region ientation bindings
+        #region ISystemDefinitionBrowser Implementation
 
         public event DOnItemsSelectionChange OnTreeItemSelectionChange;
 
@@ -181,7 +181,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI.WinFormsWrapper
             return this.m_SysDefBrowserWPFElement.IsNodeMeetFilterSelection(node);
         }
 
-        #endregion ientation bindings
+        #endregion ISystemDefinitionBrowser Implementation
 
         protected override void Dispose(bool disposing)
         {
