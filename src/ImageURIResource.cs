@@ -12,7 +12,7 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
     {
         #region Defines
 
-        string m_glypDir;
+        string m_glyphDir;
 
         Uri m_browseGlyphPath;
         Uri m_treeGlyphPath;
@@ -29,13 +29,13 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
         {
             // Glyphs are looked up once, here; a file added to the folder later is not picked up
             // by this instance.
-            m_glypDir = DirectoryUtilities.CommonApplicationData + @"\UI Controls\Glyphs";
+            m_glyphDir = DirectoryUtilities.CommonApplicationData + @"\UI Controls\Glyphs";
 
-            m_browseGlyphPath = createGlyphDir("browse.png");
-            m_aliasGlyphPath = createGlyphDir("alias.png");
-            m_treeGlyphPath = createGlyphDir("tree.png");
-            m_searchGlyphPath = createGlyphDir("find.png");
-            m_parameterGlyphPath = createGlyphDir("parameter.png");
+            m_browseGlyphPath = createGlyphPath("browse.png");
+            m_aliasGlyphPath = createGlyphPath("alias.png");
+            m_treeGlyphPath = createGlyphPath("tree.png");
+            m_searchGlyphPath = createGlyphPath("find.png");
+            m_parameterGlyphPath = createGlyphPath("parameter.png");
 
         }
         #endregion
@@ -45,13 +45,13 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
         /// <summary>
         /// Create Glyph and return it.
         /// </summary>
-        private Uri createGlyphDir(string fileName)
+        private Uri createGlyphPath(string fileName)
         {
             // Any failure building the path or Uri (bad characters, access denied) yields null
             // rather than throwing, so the constructor always completes.
             try
             {
-                FileInfo fi = new FileInfo(m_glypDir + @"\" + fileName);
+                FileInfo fi = new FileInfo(m_glyphDir + @"\" + fileName);
                 if (fi != null && fi.Exists)
                 {
                     return new Uri(fi.FullName, UriKind.Absolute);

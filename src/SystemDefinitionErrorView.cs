@@ -154,16 +154,16 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
         /// </summary>
         private void ListView_MouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            ListViewItem lView = GetParentListViewItem(e.OriginalSource as DependencyObject);
+            ListViewItem listViewItem = GetParentListViewItem(e.OriginalSource as DependencyObject);
 
-            if (lView != null)
+            if (listViewItem != null)
             {
-                // ueeLView is null if the item holds something other than a UI_ErrorEntry, and
+                // errorEntry is null if the item holds something other than a UI_ErrorEntry, and
                 // .Node below would then throw.
-                UI_ErrorEntry ueeLView = lView.Content as UI_ErrorEntry;
+                UI_ErrorEntry errorEntry = listViewItem.Content as UI_ErrorEntry;
                 if (OnErrorEntryDblClicked != null)
                 {
-                    OnErrorEntryDblClicked(ueeLView.Node);
+                    OnErrorEntryDblClicked(errorEntry.Node);
                 }
             }
         } 

@@ -96,11 +96,11 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
             String FileFolder = DirectoryUtilities.CommonApplicationData;
             String DocFolder = DirectoryUtilities.CommmonDocuments;
             String InstallDir = DirectoryUtilities.InstallationDirectory;
-            foreach (KeyValuePair<String, SystemExplorerPage> var in theCache.SystemExplorerPages)
+            foreach (KeyValuePair<String, SystemExplorerPage> page in theCache.SystemExplorerPages)
             {
-                String guid = var.Value.GUID;
+                String guid = page.Value.GUID;
                 String path = String.Empty;
-                SystemExplorer.Path thePath = var.Value.Glyph;
+                SystemExplorer.Path thePath = page.Value.Glyph;
                 // A path type not listed leaves path empty; the FileInfo below then throws on the
                 // empty path and aborts building the cache.
                 switch (thePath.Type)
@@ -127,9 +127,9 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
                     m_glyphCache.Add(guid, fi);
                 }
 
-                if (var.Value.ExcludeFromAlphabeticalOrder)
+                if (page.Value.ExcludeFromAlphabeticalOrder)
                 {
-                    m_skipSortCache.Add(var.Value.GUID);
+                    m_skipSortCache.Add(page.Value.GUID);
                 }
             }
         }
@@ -164,9 +164,9 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
             String DocFolder = DirectoryUtilities.CommmonDocuments;
             String InstallDir = DirectoryUtilities.InstallationDirectory;
 
-            foreach (KeyValuePair<String, CustomDevice.CustomDevice> var in dictionary)
+            foreach (KeyValuePair<String, CustomDevice.CustomDevice> device in dictionary)
             {
-                foreach (CustomDevicePage cdp in var.Value.Pages)
+                foreach (CustomDevicePage cdp in device.Value.Pages)
                 {
                     String guid = cdp.GUID;
                     String path = String.Empty;
