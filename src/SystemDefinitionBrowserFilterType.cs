@@ -24,21 +24,21 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
             {
                 case ISystemDefinitionBrowserFilterType.K_CHAN_RW:
                 case ISystemDefinitionBrowserFilterType.K_CHAN_RW_VIS:
-                    ITraverseNodeFilter cn_r = new TravNdMatchChannelFilter(TravNdMatchChannelFilter.ChannelFilterType.ReadOnly);
-                    ITraverseNodeFilter cn_w = new TravNdMatchChannelFilter(TravNdMatchChannelFilter.ChannelFilterType.WriteOnly);
+                    ITraverseNodeFilter readFilter = new TravNdMatchChannelFilter(TravNdMatchChannelFilter.ChannelFilterType.ReadOnly);
+                    ITraverseNodeFilter writeFilter = new TravNdMatchChannelFilter(TravNdMatchChannelFilter.ChannelFilterType.WriteOnly);
                     // A node passes if it matches either the read filter or the write filter, so
                     // K_CHAN_RW is the union of K_CHAN_R and K_CHAN_W.
-                    ITraverseNodeFilter cn_rnw = new TravNdCompoundFilter(new ITraverseNodeFilter[] { cn_r, cn_w }, TravNdCompoundFilter.CompoundEvaluation.Or);
+                    ITraverseNodeFilter readOrWriteFilter = new TravNdCompoundFilter(new ITraverseNodeFilter[] { readFilter, writeFilter }, TravNdCompoundFilter.CompoundEvaluation.Or);
 
                     // The visible variant reuses the same union and adds the visibility test with
                     // And, so both conditions must hold.
                     if (filterType == ISystemDefinitionBrowserFilterType.K_CHAN_RW_VIS)
                     {
-                        return new TravNdCompoundFilter(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), cn_rnw }, TravNdCompoundFilter.CompoundEvaluation.And);
+                        return new TravNdCompoundFilter(new ITraverseNodeFilter[] { new TravNdVisibleNodes(), readOrWriteFilter }, TravNdCompoundFilter.CompoundEvaluation.And);
                     }
                     else
                     {
-                        return cn_rnw;
+                        return readOrWriteFilter;
                     }
                 case ISystemDefinitionBrowserFilterType.K_CHAN_R:
                 case ISystemDefinitionBrowserFilterType.K_CHAN_R_VIS:
