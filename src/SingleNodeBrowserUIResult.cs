@@ -88,11 +88,11 @@ namespace NationalInstruments.VeriStand.SystemStorageUI
         /// Called if user scroll the text.
         /// </summary>
         /// <param name="numberOfCharacters"></param>
-        public void SetTruncatedCharsNumber(int? numberOfCharacters)
+        public void SetTruncatedCharsNumber(int numberOfCharacters)
         {
             // No change notification is raised here, so TruncatedPath shows the new width only
             // after the next path or node change.
-            m_truncatedChars = numberOfCharacters.GetValueOrDefault();
+            m_truncatedChars = numberOfCharacters;
         }
 
         /// <summary>
